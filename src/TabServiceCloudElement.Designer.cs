@@ -117,6 +117,7 @@ namespace LMServiceCloudElement
         }
 
         internal global::System.Windows.Forms.Panel PanelName;
+        internal global::LMWebCreatorKernelRes11.UCManageNameAndAlt UcManageNameAndAlt1;
         internal global::System.Windows.Forms.Panel Panel1;
         private global::System.Resources.ResourceManager ResMan;
         private global::System.Windows.Forms.Button btnLoadInstances;

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System;
 using LMWebCreatorKernelRes11;
 using LMWebCreatorCommon;
+using Context = LMWebCreatorCommon.Context;
 using LMServiceCloudElement.Model;
 using LMServiceCloudElement.ViewModel;
 

@@ -11,8 +11,6 @@
 namespace LMServiceCloudElement.My {
     
     
-    [global::Microsoft.VisualBasic.CompilerServices.StandardModuleAttribute()]
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("MyTemplate", "8.0.0.0")]
     internal sealed partial class MyProject {
 
         [global::System.ThreadStaticAttribute()]

@@ -3,12 +3,18 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using static LMWebCreatorKernelRes11.WebRequestHelper;
 using LMWebCreatorKernelRes11;
+using LMHypKernelWrp11;
 using LMServiceCloudElement.Model;
 
 namespace LMServiceCloudElement.WebService
 {
     public class CloudElementWebService : WebServicesManager
     {
+        public CloudElementWebService(ref CLMKernel kernel) : base(ref kernel)
+        {
+            serviceName = "CloudElement";
+        }
+
         public List<CloudElement> GetCloudElementElements()
         {
             var entry = new List<CloudElement>();

@@ -33,6 +33,7 @@ namespace LMServiceCloudElement
         public Bitmap m_bmpDraw;
         public Bitmap m_bmpThumbnail;
         public CloudElement CurrentCloudElement { get; set; }
+        public CloudElementWebService WebService { get; set; }
 
         public Bitmap m_snappyShot;
         private bool m_snappyShotIsReady;
@@ -338,10 +339,10 @@ namespace LMServiceCloudElement
 
             m_kernel.GetCurrentHTMLName(out currentHtmlPathForHTML);
             fi = new FileInfo(currentHtmlPathForHTML);
-            Directory.CreateDirectory(fi.DirectoryName + "\\images");
+            Directory.CreateDirectory(fi.DirectoryName + "/images");
             //just replace the extension to have the name of the image now
-            strAbsoluteFile = fi.DirectoryName + "\\images\\" + fi.Name.Substring(0, fi.Name.Length - fi.Extension.Length) + "_" + m_objectwrp.objectname + ".png";
-            filePathTmp = fi.DirectoryName + "\\images\\" + fi.Name.Substring(0, fi.Name.Length - fi.Extension.Length) + "_" + m_objectwrp.objectname + "tmp.png";
+            strAbsoluteFile = fi.DirectoryName + "/images/" + fi.Name.Substring(0, fi.Name.Length - fi.Extension.Length) + "_" + m_objectwrp.objectname + ".png";
+            filePathTmp = fi.DirectoryName + "/images/" + fi.Name.Substring(0, fi.Name.Length - fi.Extension.Length) + "_" + m_objectwrp.objectname + "tmp.png";
             strRelativePath = m_kernel.FileToRelatifPathWeb(strAbsoluteFile);
 
             try
