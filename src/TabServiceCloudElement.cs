@@ -109,7 +109,7 @@ namespace LMServiceCloudElement
             var cbxInstancesSrc = new List<LMServiceCloudElement.ViewModel.CloudElementViewModel>();
             var selectedIndex = 0;
 
-            cbxInstancesSrc.Add(new CloudElementViewModel(new CloudElement { id = -1 }));
+            cbxInstancesSrc.Add(new CloudElementViewModel(new CloudElement { id = -1, name = "" }));
 
 			for (int i = 0; i <= dynamics.Count - 1; i++)
 			{
