@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows.Forms;
 using LMHypKernelWrp11;
@@ -8,10 +9,22 @@ using Xunit;
 
 namespace Tests
 {
-    public class TabTests
+    public class TabTests : IDisposable
     {
         private readonly CLMKernel kernel = new CLMKernel();
         private readonly TabControl tabs = new TabControl { Dock = DockStyle.Fill };
+        private readonly Form form = new Form();
+
+        public TabTests()
+        {
+            form.Controls.Add(tabs);
+            form.Show();
+        }
+
+        public void Dispose()
+        {
+            form.Dispose();
+        }
 
         private TabServiceCloudElement Show(OBJServiceCloudElement obj)
         {
@@ -27,60 +40,50 @@ namespace Tests
         public void EditTab_ListsTheElements_AndChoosingOneSetsItWithOneUndoStep()
         {
             var obj = Host.Place(kernel, "TabTests");
-            using (var form = new Form())
-            {
-                form.Controls.Add(tabs);
-                form.Show();
-                var tab = Show(obj);
-                var cbxInstances = Find<ComboBox>(tab, "cbxInstances");
-                Host.WaitFor(() => cbxInstances.Items.Count == 4);
-                Assert.Equal(-1, ((CloudElementViewModel)cbxInstances.Items[0]).ID);
-                Assert.Equal(0, cbxInstances.SelectedIndex);
+            var tab = Show(obj);
+            var cbxInstances = Find<ComboBox>(tab, "cbxInstances");
+            Host.WaitFor(() => cbxInstances.Items.Count == 4);
+            Assert.Equal(-1, ((CloudElementViewModel)cbxInstances.Items[0]).ID);
+            Assert.Equal(0, cbxInstances.SelectedIndex);
 
-                cbxInstances.SelectedIndex = 2;
-                Assert.Equal(((CloudElementViewModel)cbxInstances.Items[2]).ID, obj.CurrentCloudElement.id);
-                Assert.Equal(1, kernel.UndoSteps);
-                cbxInstances.SelectedIndex = 0;
-                Assert.Null(obj.CurrentCloudElement);
+            cbxInstances.SelectedIndex = 2;
+            Assert.Equal(((CloudElementViewModel)cbxInstances.Items[2]).ID, obj.CurrentCloudElement.id);
+            Assert.Equal(1, kernel.UndoSteps);
+            cbxInstances.SelectedIndex = 0;
+            Assert.Null(obj.CurrentCloudElement);
 
-                // a second object of the same DLL gets the same tab, showing its own element
-                var second = Host.Place(kernel, "TabTests");
-                second.CurrentCloudElement = Host.Element(3, "en");
-                Assert.Same(tab, Show(second));
-                Host.WaitFor(() => cbxInstances.SelectedIndex == 3);
-            }
+            // a second object of the same DLL gets the same tab, showing its own element
+            var second = Host.Place(kernel, "TabTests");
+            second.CurrentCloudElement = Host.Element(3, "en");
+            Assert.Same(tab, Show(second));
+            Host.WaitFor(() => cbxInstances.SelectedIndex == 3);
         }
 
         [Fact]
         public void LoadAndClosingTheManageBrowser_ReloadTheList()
         {
             var obj = Host.Place(kernel, "TabReload");
-            using (var form = new Form())
-            {
-                form.Controls.Add(tabs);
-                form.Show();
-                var tab = Show(obj);
-                Host.WaitFor(() => obj.m_instancesItemsFromRespone != null);
-                var list = obj.m_instancesItemsFromRespone;
-                Find<Button>(tab, "btnLoadInstances").PerformClick();
-                Host.WaitFor(() => obj.m_instancesItemsFromRespone != list);
+            var tab = Show(obj);
+            Host.WaitFor(() => obj.m_instancesItemsFromRespone != null);
+            var list = obj.m_instancesItemsFromRespone;
+            Find<Button>(tab, "btnLoadInstances").PerformClick();
+            Host.WaitFor(() => obj.m_instancesItemsFromRespone != list);
 
-                list = obj.m_instancesItemsFromRespone;
-                string shown = null;
-                var timer = new Timer { Interval = 200, Enabled = true };
-                timer.Tick += (sender, e) =>
-                {
-                    var browser = Application.OpenForms.OfType<FormWebServicesBrowser>().FirstOrDefault();
-                    if (browser == null)
-                        return;
-                    timer.Stop();
-                    shown = browser.Controls[0].Text;
-                    browser.Close();
-                };
-                Find<Button>(tab, "btnManage").PerformClick();
-                Assert.StartsWith(Host.CloudUrl + "edit?access_token=", shown);
-                Host.WaitFor(() => obj.m_instancesItemsFromRespone != list);
-            }
+            list = obj.m_instancesItemsFromRespone;
+            string shown = null;
+            var timer = new Timer { Interval = 200, Enabled = true };
+            timer.Tick += (sender, e) =>
+            {
+                var browser = Application.OpenForms.OfType<FormWebServicesBrowser>().FirstOrDefault();
+                if (browser == null)
+                    return;
+                timer.Stop();
+                shown = browser.Controls[0].Text;
+                browser.Close();
+            };
+            Find<Button>(tab, "btnManage").PerformClick();
+            Assert.StartsWith(Host.CloudUrl + "edit?access_token=", shown);
+            Host.WaitFor(() => obj.m_instancesItemsFromRespone != list);
         }
     }
 }

@@ -24,27 +24,20 @@ namespace CloudService
             Thread.Sleep(Timeout.Infinite);
         }
 
-        /// <summary>Starts serving at baseUrl (ending in '/'); stop it with the listener's Stop.</summary>
-        public static HttpListener Start(string baseUrl)
+        /// <summary>Starts serving at baseUrl (ending in '/') on a background thread.</summary>
+        public static void Start(string baseUrl)
         {
             var listener = new HttpListener();
             listener.Prefixes.Add(baseUrl);
             listener.Start();
             new Thread(() =>
             {
-                try
+                while (true)
                 {
-                    while (listener.IsListening)
-                    {
-                        var context = listener.GetContext();
-                        ThreadPool.QueueUserWorkItem(_ => Serve(context, baseUrl));
-                    }
-                }
-                catch (Exception) when (!listener.IsListening)
-                {
+                    var context = listener.GetContext();
+                    ThreadPool.QueueUserWorkItem(_ => Serve(context, baseUrl));
                 }
             }) { IsBackground = true }.Start();
-            return listener;
         }
 
         private static void Serve(HttpListenerContext context, string baseUrl)

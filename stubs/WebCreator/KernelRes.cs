@@ -86,10 +86,10 @@ namespace LMWebCreatorKernelRes11
         {
         }
 
-        public CLink Link { get; set; }
-        public string ToolTip { get; set; }
-        public string RollOver { get; set; }
-        public string Event_Action { get; set; }
+        public CLink Link { get; }
+        public string ToolTip { get; }
+        public string RollOver { get; }
+        public string Event_Action { get; }
     }
 
     /// <summary>Shows and edits the object's name.</summary>

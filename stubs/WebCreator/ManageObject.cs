@@ -68,7 +68,7 @@ namespace KernelManageObject
     {
         private readonly string url;
 
-        public HttpsString(string url)
+        private HttpsString(string url)
         {
             this.url = url;
         }
