@@ -1,6 +1,8 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using LMHypKernelWrp11;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -30,6 +32,17 @@ namespace Tests
             obj.CurrentCloudElement = Host.Element(2, "de");
             obj.CurrentCloudElement.route.edit = Host.CloudUrl + "edit?x=1";
             Assert.Matches("^" + Host.CloudUrl + "edit\\?x=1&access_token=\\w+&locale=en-US#2$", obj.getInstancesEditURL());
+
+            // With the service out of reach, the default is an empty address
+            Environment.SetEnvironmentVariable("LMCLOUD_URL", Host.CloudUrl + "down/");
+            try
+            {
+                Assert.Equal("", Host.Place(kernel).getInstancesEditURL());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("LMCLOUD_URL", Host.CloudUrl);
+            }
         }
 
         [Fact]
@@ -65,6 +78,32 @@ namespace Tests
                 obj.Draw(Graphics.FromImage(bmp), 0, 0, 120, 80);
                 Assert.Equal(Color.SteelBlue.ToArgb(), bmp.GetPixel(5, 5).ToArgb());
             }
+        }
+
+        [Fact]
+        public void ReGenerate_FailingWhileDrawIsPainting_LeavesDrawWorking()
+        {
+            int changes = 0;
+            kernel.ObjectChanged += name => changes++;
+            var obj = Host.Place(kernel);
+            obj.CurrentCloudElement = obj.WebService.GetCloudElementElements()[0];
+            string image = obj.CurrentCloudElement.route.image;
+            using (var bmp = new Bitmap(obj.m_objectwrp.w, obj.m_objectwrp.h))
+            using (var graf = Graphics.FromImage(bmp))
+                for (int i = 1; i <= 20; i++)
+                {
+                    obj.CurrentCloudElement.route.image = image;
+                    obj.ReGenerate();
+                    Host.WaitFor(() => changes == 4 * i - 2);
+                    obj.CurrentCloudElement.route.image = image + "/gone";
+                    obj.ReGenerate();
+                    while (changes < 4 * i)
+                    {
+                        obj.Draw(graf, 0, 0, bmp.Width, bmp.Height);
+                        Thread.Sleep(1);
+                    }
+                    Assert.Null(obj.m_snappyShot);
+                }
         }
     }
 }

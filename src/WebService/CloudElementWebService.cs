@@ -37,6 +37,9 @@ namespace LMServiceCloudElement.WebService
             if (serviceJson == null)
                 serviceJson = GetService(serviceName);
 
+            if (serviceJson == null)
+                return string.Empty;
+
             return InjectLocale(InjectAccessToken(serviceJson.route.edit));
         }
     }

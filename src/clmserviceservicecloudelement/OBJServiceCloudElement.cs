@@ -38,6 +38,7 @@ namespace LMServiceCloudElement
         public Bitmap m_snappyShot;
         private bool m_snappyShotIsReady;
         private bool m_isLoadinSnappyShot;
+        private readonly object m_snappyShotLock = new object();
 
         private ResourceManager m_ResMan;
         public List<CloudElement> m_instancesItemsFromRespone;
@@ -268,47 +269,51 @@ namespace LMServiceCloudElement
 
         public override void Draw(Graphics graf, int xi, int yi, int wi, int hi)
         {
-            if (CurrentCloudElement != null && m_snappyShot != null)
+            lock (m_snappyShotLock)
             {
-                if (m_snappyShotIsReady)
+                if (CurrentCloudElement != null && m_snappyShot != null)
                 {
-                    graf.DrawImage(m_snappyShot, xi, yi, wi, hi);
+                    if (m_snappyShotIsReady)
+                    {
+                        graf.DrawImage(m_snappyShot, xi, yi, wi, hi);
+                    }
+                    else
+                    {
+                        graf.DrawImage(this.PixelateImage(ref m_snappyShot), xi, yi, wi, hi);
+                    }
                 }
                 else
                 {
-                    graf.DrawImage(this.PixelateImage(ref m_snappyShot), xi, yi, wi, hi);
+                    // Blank gray
+                    graf.FillRectangle((Brush)new SolidBrush(Color.FromArgb(255, 200, 200, 200)), xi, yi, wi, hi);
+                    graf.DrawRectangle((Pen)Pens.Black, xi, yi, wi - 1, hi - 1);
+                    int numW = Convert.ToInt32((m_objectwrp.w - m_bmpDraw.Width) / 2d + 0.5);
+                    int numH = Convert.ToInt32((m_objectwrp.h - m_bmpDraw.Height) / 2d + 0.5);
+                    graf.DrawImage(m_bmpDraw, xi+numW, yi+numH);
                 }
             }
-            else
-            {
-                // Blank gray
-                graf.FillRectangle((Brush)new SolidBrush(Color.FromArgb(255, 200, 200, 200)), xi, yi, wi, hi);
-                graf.DrawRectangle((Pen)Pens.Black, xi, yi, wi - 1, hi - 1);
-                int numW = Convert.ToInt32((m_objectwrp.w - m_bmpDraw.Width) / 2d + 0.5);
-                int numH = Convert.ToInt32((m_objectwrp.h - m_bmpDraw.Height) / 2d + 0.5);
-                graf.DrawImage(m_bmpDraw, xi+numW, yi+numH);
-            }
-
         }
 
         public override void DrawThumbnail(Graphics graf, int wi, int hi)
         {
-            if (m_snappyShot != null)
+            lock (m_snappyShotLock)
             {
-                int nX = default(int);
-                int nY = default(int);
-                int nW = default(int);
-                int nH = default(int);
-                VBHelpers.GetBestFitRect(m_objectwrp.w, m_objectwrp.h, wi, hi,ref nX,ref nY,ref nW,ref nH);
-                graf.DrawImage(m_snappyShot, nX , nY , nW, nH);
+                if (m_snappyShot != null)
+                {
+                    int nX = default(int);
+                    int nY = default(int);
+                    int nW = default(int);
+                    int nH = default(int);
+                    VBHelpers.GetBestFitRect(m_objectwrp.w, m_objectwrp.h, wi, hi,ref nX,ref nY,ref nW,ref nH);
+                    graf.DrawImage(m_snappyShot, nX , nY , nW, nH);
 
+                }
+                else
+                {
+                    if (m_bmpThumbnail != null)
+                        graf.DrawImage((Image)m_bmpThumbnail, 0, 0, wi, hi);
+                }
             }
-            else
-            {
-                if (m_bmpThumbnail != null)
-                    graf.DrawImage((Image)m_bmpThumbnail, 0, 0, wi, hi);
-            }
-
         }
 
         /// <summary>
@@ -569,19 +574,27 @@ namespace LMServiceCloudElement
                 string requestSnappyShotUrl = getInstanceSnappyShotUrl();
 
                 WebClient wc = new WebClient();
-                m_snappyShot = (Bitmap)Image.FromStream(new MemoryStream(wc.DownloadData(requestSnappyShotUrl)));
+                Bitmap snappyShot = (Bitmap)Image.FromStream(new MemoryStream(wc.DownloadData(requestSnappyShotUrl)));
 
-                m_snappyShotIsReady = true;
+                // Draw paints the snapshot on the UI thread: swap it only between two paintings
+                lock (m_snappyShotLock)
+                {
+                    m_snappyShot = snappyShot;
+                    m_snappyShotIsReady = true;
+                }
             }
             catch
             {
                 m_isLoadinSnappyShot = false;
-                if (m_snappyShot != null)
+                lock (m_snappyShotLock)
                 {
-                    m_snappyShot.Dispose();
+                    if (m_snappyShot != null)
+                    {
+                        m_snappyShot.Dispose();
+                    }
+                    m_snappyShot = null;
+                    m_snappyShotIsReady = false;
                 }
-                m_snappyShot = null;
-                m_snappyShotIsReady = false;
             }
 
             // reflect for the new size
