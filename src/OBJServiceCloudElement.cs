@@ -248,8 +248,6 @@ namespace LMServiceCloudElement
 
                     if (a > 255)
                         a = 255;
-                    if (a > 255)
-                        a = 255;
                     if (r > 255)
                         r = 255;
                     if (gr > 255)
@@ -258,7 +256,7 @@ namespace LMServiceCloudElement
                         b = 255;
 
                     SolidBrush pass_color = new SolidBrush(Color.FromArgb(a, r, gr, b));
-                    g.FillRectangle((System.Drawing.Brush)pass_color, x1, y1, vW, vH);
+                    g.FillRectangle(pass_color, x1, y1, vW, vH);
                     pass_color.Dispose();
                 }
             }
@@ -285,8 +283,8 @@ namespace LMServiceCloudElement
                 else
                 {
                     // Blank gray
-                    graf.FillRectangle((Brush)new SolidBrush(Color.FromArgb(255, 200, 200, 200)), xi, yi, wi, hi);
-                    graf.DrawRectangle((Pen)Pens.Black, xi, yi, wi - 1, hi - 1);
+                    graf.FillRectangle(new SolidBrush(Color.FromArgb(255, 200, 200, 200)), xi, yi, wi, hi);
+                    graf.DrawRectangle(Pens.Black, xi, yi, wi - 1, hi - 1);
                     int numW = Convert.ToInt32((m_objectwrp.w - m_bmpDraw.Width) / 2d + 0.5);
                     int numH = Convert.ToInt32((m_objectwrp.h - m_bmpDraw.Height) / 2d + 0.5);
                     graf.DrawImage(m_bmpDraw, xi+numW, yi+numH);
@@ -311,7 +309,7 @@ namespace LMServiceCloudElement
                 else
                 {
                     if (m_bmpThumbnail != null)
-                        graf.DrawImage((Image)m_bmpThumbnail, 0, 0, wi, hi);
+                        graf.DrawImage(m_bmpThumbnail, 0, 0, wi, hi);
                 }
             }
         }
@@ -645,7 +643,7 @@ namespace LMServiceCloudElement
         {
             if (this.CurrentCloudElement is null) throw new System.Exception("CurrentCloudElement is null");
 
-            return string.Format("{0}?width={1}px&height={2}px&quality=0", this.CurrentCloudElement.route.image, m_objectwrp.w.ToString(), m_objectwrp.h.ToString()); ;
+            return string.Format("{0}?width={1}px&height={2}px&quality=0", this.CurrentCloudElement.route.image, m_objectwrp.w.ToString(), m_objectwrp.h.ToString());
         }
 
 
@@ -660,7 +658,7 @@ namespace LMServiceCloudElement
             // Set cloud element id
             try
             {
-                if ((jsonDataContent.Contains("CloudElementId")) && (jsonDataContent["CloudElementId"] as JsonData != null))
+                if ((jsonDataContent.Contains("CloudElementId")) && (jsonDataContent["CloudElementId"] != null))
                 {
                     this.CurrentCloudElement.id = Convert.ToInt32(jsonDataContent["CloudElementId"]);
                 }

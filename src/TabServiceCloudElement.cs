@@ -69,7 +69,7 @@ namespace LMServiceCloudElement
             if (!Context.CoreCtx.IsMobile)
                 PanelName.Visible = false;
 
-            webServicesConnectionState.Init((WebServicesManager)m_obj.WebService);
+            webServicesConnectionState.Init(m_obj.WebService);
         }
 
         public void Init()
@@ -106,7 +106,7 @@ namespace LMServiceCloudElement
 
         private void fillCbxInstances(List<CloudElement> dynamics)
         {
-            var cbxInstancesSrc = new List<LMServiceCloudElement.ViewModel.CloudElementViewModel>();
+            var cbxInstancesSrc = new List<CloudElementViewModel>();
             var selectedIndex = 0;
 
             cbxInstancesSrc.Add(new CloudElementViewModel(new CloudElement { id = -1, name = "" }));
@@ -170,7 +170,7 @@ namespace LMServiceCloudElement
                 m_instancesListIsReady = false;
                 e.Result = m_obj.WebService.GetCloudElementElements();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
@@ -190,7 +190,7 @@ namespace LMServiceCloudElement
                 m_obj.ReGenerate();
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
