@@ -37,11 +37,11 @@ namespace LMServiceCloudElement
 
         public Bitmap m_snappyShot;
         private bool m_snappyShotIsReady;
-        private bool m_isLoadinSnappyShot;
+        private bool m_isLoadingSnappyShot;
         private readonly object m_snappyShotLock = new object();
 
         private ResourceManager m_ResMan;
-        public List<CloudElement> m_instancesItemsFromRespone;
+        public List<CloudElement> m_instancesItemsFromResponse;
 
         private BackgroundWorker bgWorkerGetSnappyShot;
 
@@ -53,7 +53,7 @@ namespace LMServiceCloudElement
             m_vbh = new VBHelpers();
             m_snappyShot = null;
             m_snappyShotIsReady = false;
-            m_isLoadinSnappyShot = false;
+            m_isLoadingSnappyShot = false;
         }
 
         #endregion
@@ -456,8 +456,8 @@ namespace LMServiceCloudElement
         public override void CopyFrom(CLMManageObject obj)
         {
             OBJServiceCloudElement objServiceCloudElement = obj as OBJServiceCloudElement;
-            var creationParamsCopy = NewtonsoftJsonConvert.SerializeObject(objServiceCloudElement.CurrentCloudElement);
-            this.CurrentCloudElement = NewtonsoftJsonConvert.DeserializeObject<CloudElement>(creationParamsCopy);
+            var cloudElementJson = NewtonsoftJsonConvert.SerializeObject(objServiceCloudElement.CurrentCloudElement);
+            this.CurrentCloudElement = NewtonsoftJsonConvert.DeserializeObject<CloudElement>(cloudElementJson);
 
         }
 
@@ -555,10 +555,10 @@ namespace LMServiceCloudElement
         {
             bMove = true;
             bForceProportional = false;
-            bLeft = !m_isLoadinSnappyShot;
-            bTop = !m_isLoadinSnappyShot;
-            bRight = !m_isLoadinSnappyShot;
-            bBottom = !m_isLoadinSnappyShot;
+            bLeft = !m_isLoadingSnappyShot;
+            bTop = !m_isLoadingSnappyShot;
+            bRight = !m_isLoadingSnappyShot;
+            bBottom = !m_isLoadingSnappyShot;
         }
 
         // When SnappyShot is being called async
@@ -566,7 +566,7 @@ namespace LMServiceCloudElement
         {
             try
             {
-                m_isLoadinSnappyShot = true;
+                m_isLoadingSnappyShot = true;
                 m_snappyShotIsReady = false;
                 //Get the URL 
                 string requestSnappyShotUrl = getInstanceSnappyShotUrl();
@@ -583,7 +583,7 @@ namespace LMServiceCloudElement
             }
             catch
             {
-                m_isLoadinSnappyShot = false;
+                m_isLoadingSnappyShot = false;
                 lock (m_snappyShotLock)
                 {
                     if (m_snappyShot != null)
@@ -617,7 +617,7 @@ namespace LMServiceCloudElement
 
             try
             {
-                m_isLoadinSnappyShot = false;
+                m_isLoadingSnappyShot = false;
                 m_kernel.ReflectSizeChange(m_objectwrp.objectname);
             }
             catch

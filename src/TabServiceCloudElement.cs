@@ -49,14 +49,14 @@ namespace LMServiceCloudElement
         {
             m_obj = objmanage;
             m_objwrp = obj;
-            object argHandle = m_kernel;
-            m_objwrp.GetKernel(out argHandle);
-            m_kernel = (CLMKernel)argHandle;
+            object pKernel = m_kernel;
+            m_objwrp.GetKernel(out pKernel);
+            m_kernel = (CLMKernel)pKernel;
             string sLang;
             m_kernel.GetAppliactionLanguage(out sLang);
-            var arap = sLang.Split('-');
-            lang = arap[0];
-            slang = arap[1];
+            var languageParts = sLang.Split('-');
+            lang = languageParts[0];
+            slang = languageParts[1];
 
             ResMan = new System.Resources.ResourceManager("LMServiceCloudElement.strings", this.GetType().Assembly);
 
@@ -93,9 +93,9 @@ namespace LMServiceCloudElement
 
         private void FillTab()
         {
-            if (m_obj.m_instancesItemsFromRespone != null)
+            if (m_obj.m_instancesItemsFromResponse != null)
             {
-                fillCbxInstances(m_obj.m_instancesItemsFromRespone);
+                fillCbxInstances(m_obj.m_instancesItemsFromResponse);
             }
             else if (!bgWorkerGetInstances.IsBusy)
             {
@@ -104,18 +104,18 @@ namespace LMServiceCloudElement
             }
         }
 
-        private void fillCbxInstances(List<CloudElement> dynamics)
+        private void fillCbxInstances(List<CloudElement> cloudElements)
         {
             var cbxInstancesSrc = new List<CloudElementViewModel>();
             var selectedIndex = 0;
 
             cbxInstancesSrc.Add(new CloudElementViewModel(new CloudElement { id = -1, name = "" }));
 
-			for (int i = 0; i <= dynamics.Count - 1; i++)
+			for (int i = 0; i <= cloudElements.Count - 1; i++)
 			{
-                cbxInstancesSrc.Add(new CloudElementViewModel(dynamics[i]));
+                cbxInstancesSrc.Add(new CloudElementViewModel(cloudElements[i]));
 
-                if (m_obj.CurrentCloudElement != null && m_obj.CurrentCloudElement.id == dynamics[i].id)
+                if (m_obj.CurrentCloudElement != null && m_obj.CurrentCloudElement.id == cloudElements[i].id)
                     selectedIndex = i + 1;
             }
             cbxInstances.DataSource = cbxInstancesSrc;
@@ -154,8 +154,8 @@ namespace LMServiceCloudElement
         {
             if (m_blnInitDone && m_instancesListIsReady)
             {
-                object argHandle1 = m_objwrp;
-                m_kernel.PushUndoModifyObject(ref argHandle1, false);
+                object pObject = m_objwrp;
+                m_kernel.PushUndoModifyObject(ref pObject, false);
                 CloudElementViewModel selectedCloudElement = cbxInstances.SelectedItem as CloudElementViewModel;
                 m_obj.CurrentCloudElement = selectedCloudElement.ID > 0 ? selectedCloudElement.GetModel() : null;
                 m_obj.ReGenerate();
@@ -184,8 +184,8 @@ namespace LMServiceCloudElement
                 if (e.Result == null)
                     return;
 
-                m_obj.m_instancesItemsFromRespone = e.Result as List<CloudElement>;
-                fillCbxInstances(m_obj.m_instancesItemsFromRespone);
+                m_obj.m_instancesItemsFromResponse = e.Result as List<CloudElement>;
+                fillCbxInstances(m_obj.m_instancesItemsFromResponse);
                 m_instancesListIsReady = true;
                 m_obj.ReGenerate();
 

@@ -64,12 +64,12 @@ namespace Tests
         {
             var obj = Host.Place(kernel, "TabReload");
             var tab = Show(obj);
-            Host.WaitFor(() => obj.m_instancesItemsFromRespone != null);
-            var list = obj.m_instancesItemsFromRespone;
+            Host.WaitFor(() => obj.m_instancesItemsFromResponse != null);
+            var list = obj.m_instancesItemsFromResponse;
             Find<Button>(tab, "btnLoadInstances").PerformClick();
-            Host.WaitFor(() => obj.m_instancesItemsFromRespone != list);
+            Host.WaitFor(() => obj.m_instancesItemsFromResponse != list);
 
-            list = obj.m_instancesItemsFromRespone;
+            list = obj.m_instancesItemsFromResponse;
             string shown = null;
             var timer = new Timer { Interval = 200, Enabled = true };
             timer.Tick += (sender, e) =>
@@ -83,7 +83,7 @@ namespace Tests
             };
             Find<Button>(tab, "btnManage").PerformClick();
             Assert.StartsWith(Host.CloudUrl + "edit?access_token=", shown);
-            Host.WaitFor(() => obj.m_instancesItemsFromRespone != list);
+            Host.WaitFor(() => obj.m_instancesItemsFromResponse != list);
         }
     }
 }
